@@ -80,8 +80,8 @@ public class GameManager : MonoBehaviour
         switch (currentState)
         {
             case GameState.Peace:
-                // Runs every frame while in Peace, so Play restarts the clip each frame.
-                audioList[1].Play();
+                if (!audioList[1].isPlaying)
+                    audioList[1].Play();
                 // apaga todas las luces
                 lightA.SetActive(false);
                 lightB.SetActive(false);
@@ -201,7 +201,8 @@ public class GameManager : MonoBehaviour
                 break;
 
             case GameState.Death:
-                audioList[2].Play();
+                if (!audioList[2].isPlaying)
+                    audioList[2].Play();
                 // TimeToRestart is never restored here, so it only counts down once per scene
                 // load.
                 TimeToRestart -= Time.deltaTime;
