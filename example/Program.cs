@@ -23,7 +23,7 @@ public static class Program
             var controller = light.AddComponent<LightController>();
             controller.InitialLightIntensity = 1;
             controller.MaxLightIntensity = 3;
-            Set(controller, "currentLightIntensity", 1f);
+            Set(controller, "currentLightIntensity", controller.InitialLightIntensity);
             var area = new GameObject("Area " + light.name);
             area.transform.parent = light.transform;
             area.transform.position = light.transform.position;
