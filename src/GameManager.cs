@@ -125,26 +125,24 @@ public class GameManager : MonoBehaviour
                 break;
 
             case GameState.Wave:
-                // justStarted stays true until a light is activated, so activation is retried on
-                // following frames.
+                // justStarted stays true until all the wave's lights are activated, so activation
+                // is retried on following frames.
                 if (justStarted == true)
                 {
-                    while(i < currentWave)
+                    while(i < currentWave && i < lights.Length)
                     {
                         // Luces que se activan por wave
                         int indexLight = Random.Range(0, 4);
 
-                        // Only the immediately previous index is rejected, so with currentWave
-                        // above 4, or even at 3, a light already on can be picked again and
-                        // counted twice.
-                        if (indexLight != lastIndex)
+                        // A light already on is rejected, so each wave lights distinct lights,
+                        // at most all four.
+                        if (indexLight != lastIndex && !lights[indexLight].activeSelf)
                         {
                             lights[indexLight].SetActive(true);
                             // Hit count is cleared before OnActivation so a repair starts from
                             // zero each wave.
                             lights[indexLight].GetComponentInChildren<FixLightArea>().currentHits = 0;
                             lights[indexLight].GetComponentInChildren<FixLightArea>().OnActivation();
-                            justStarted = false;
                             i++;
                             lastIndex = indexLight;
                         }
@@ -157,6 +155,7 @@ public class GameManager : MonoBehaviour
                         
 
                     }
+                    justStarted = false;
 
                    
                 }

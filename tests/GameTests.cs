@@ -52,12 +52,23 @@ public class GameTests
     }
 
     [Fact]
-    public void WaveStartLightsOneLightAndClearsItsHits()
+    public void WaveStartLightsDistinctLightsAndClearsHits()
     {
         var (game, _) = Program.Build();
         foreach (var light in game.lights)
             light.GetComponentInChildren<FixLightArea>().currentHits = 5;
         Assert.Equal(0, FirstLitLight(game).GetComponentInChildren<FixLightArea>().currentHits);
+
+        // Later waves light one more distinct light each, up to all four.
+        for (int wave = 2; wave <= 8; wave++)
+        {
+            Into(game, State.PostWave);
+            Into(game, State.Wave);
+            int lit = 0;
+            for (; game.currentState == State.Wave; Run(1))
+                lit = Math.Max(lit, game.lights.Count(l => l.activeSelf));
+            Assert.Equal(Math.Min(wave, 4), lit);
+        }
     }
 
     [Fact]
