@@ -52,7 +52,7 @@ public class GameManager : MonoBehaviour
     /// <summary>
     /// Lights activated so far in the current wave; reset with lastIndex when PostWave ends.
     /// </summary>
-    int i = 0;
+    int lightsActivated = 0;
 
     public float TimeToRestart;
     public AudioSource[] audioList;
@@ -129,7 +129,7 @@ public class GameManager : MonoBehaviour
                 // is retried on following frames.
                 if (justStarted == true)
                 {
-                    while(i < currentWave && i < lights.Length)
+                    while(lightsActivated < currentWave && lightsActivated < lights.Length)
                     {
                         // Luces que se activan por wave
                         int indexLight = Random.Range(0, 4);
@@ -143,13 +143,13 @@ public class GameManager : MonoBehaviour
                             // zero each wave.
                             lights[indexLight].GetComponentInChildren<FixLightArea>().currentHits = 0;
                             lights[indexLight].GetComponentInChildren<FixLightArea>().OnActivation();
-                            i++;
+                            lightsActivated++;
                             lastIndex = indexLight;
                         }
                         else
                         {
                             // On a repeat pick the whole Update returns, skipping the wave timer
-                            // this frame; the loop resumes next frame because i was not advanced.
+                            // this frame; the loop resumes next frame, lightsActivated unchanged.
                             return;
                         }
                         
@@ -194,7 +194,7 @@ public class GameManager : MonoBehaviour
                     currentWave++;
                     // Clears the repeat guard so the next wave's first pick is unrestricted.
                     lastIndex = 1000;
-                    i = 0;
+                    lightsActivated = 0;
                 }
 
                 break;
